@@ -1202,8 +1202,8 @@ namespace WaCRM
         /// <summary>
         /// Fills window.alllabels through WAPI.getAllLabelsCustom and loops until its length is
         /// non-zero. The first read is immediate and later ones come 500 ms apart. Read or
-        /// conversion errors are swallowed and retried, and with no cap the loop ends only once at
-        /// least one label entry is present.
+        /// conversion errors are swallowed and retried, and after eight reads that find no label
+        /// the empty list is returned.
         /// </summary>
         public static async Task<List<LableModel>> getAllLabels(WebView2 webView21)
         {
@@ -1223,7 +1223,7 @@ namespace WaCRM
 
             int totalCount = 0;
             int totalcheck = 0;
-            while (totalCount == 0)
+            while (totalCount == 0 && totalcheck < 8)
             {
                 try
                 {
@@ -1312,9 +1312,9 @@ namespace WaCRM
         }
 
         /// <summary>
-        /// Reads saved contacts through window.chats. The length is re-read back to back with no
-        /// delay or cap. Every later failure is swallowed, and the method returns whatever list it
-        /// holds at that point.
+        /// Reads saved contacts through window.chats. The length is read up to eight times 500 ms
+        /// apart, so an account with no saved contacts gets the empty list. Every later failure is
+        /// swallowed, and the method returns whatever list it holds at that point.
         /// </summary>
         public static async Task<List<WAPI_ContactModel>> getMyContacts(WebView2 webView21)
         {
@@ -1332,8 +1332,11 @@ namespace WaCRM
                 string totalDone = "0";
                 await Task.Delay(500);
 
-                while (Convert.ToInt32(totalDone) == 0)
+                int attempts = 0;
+                while (Convert.ToInt32(totalDone) == 0 && attempts++ < 8)
                 {
+                    if (attempts > 1)
+                        await Task.Delay(500);
                     totalDone = await webView21.ExecuteScriptAsync(exJS);
                 }
 
@@ -1434,8 +1437,9 @@ namespace WaCRM
         }
 
         /// <summary>
-        /// Lists chats through WAPI.getAllChatsCustom2 into window.State. The length is re-read
-        /// back to back with no delay or cap, and a parse failure leaves the empty list.
+        /// Lists chats through WAPI.getAllChatsCustom2 into window.State. The length is read up to
+        /// eight times 500 ms apart, so an account with no chats gets the empty list, and a parse
+        /// failure leaves the empty list.
         /// </summary>
         public static async Task<List<WAPI_ContactModel>> getAllChats(WebView2 webView21)
         {
@@ -1451,8 +1455,11 @@ namespace WaCRM
             string totalDone = "0";
             await Task.Delay(500);
 
-            while (Convert.ToInt32(totalDone) == 0)
+            int attempts = 0;
+            while (Convert.ToInt32(totalDone) == 0 && attempts++ < 8)
             {
+                if (attempts > 1)
+                    await Task.Delay(500);
                 totalDone = await webView21.ExecuteScriptAsync(exJS);
             }
 
@@ -1543,7 +1550,7 @@ namespace WaCRM
             // Invoke marshals onto the control's UI thread. Each lambda starts its script call
             // before Invoke returns, so the reset is issued ahead of the request.
             webView21.Invoke(new MethodInvoker(async () => await webView21.ExecuteScriptAsync(qry)));
-            string numdata = String.Join(",", numbers);
+            string numdata = String.Join(",", numbers.Select(JsString));
             qry = "WAPI.openAllchat([" + numdata + "],window.oochatread)";
             webView21.Invoke(new MethodInvoker(async () => await webView21.ExecuteScriptAsync(qry)));
             qry = "window.oochatread.length";

@@ -181,6 +181,9 @@ Account.receive('200', 'one'); Account.receive('200', 'two');";
         var contact = Assert.Single(await WPPHelper.getMyContacts(web));
         Assert.Equal("200", contact.number);
         Assert.Equal("Ann", contact.name);
+
+        await web.ExecuteScriptAsync("Account.contacts = []");
+        Assert.Empty(await WPPHelper.getMyContacts(web));
     }
 
     [Fact]
@@ -190,6 +193,9 @@ Account.receive('200', 'one'); Account.receive('200', 'two');";
         var chats = await WPPHelper.getAllChats(web);
         Assert.Equal(new[] { "G1@g.us", "200" }, chats.Select(c => c.number));
         Assert.Equal(new[] { "Team", "Ann" }, chats.Select(c => c.name));
+
+        await web.ExecuteScriptAsync("Account.chats = []");
+        Assert.Empty(await WPPHelper.getAllChats(web));
     }
 
     [Fact]
@@ -202,6 +208,9 @@ Account.receive('200', 'one'); Account.receive('200', 'two');";
 
         WPPHelper.filterchatsByLabel(web, "1");
         Assert.Equal(new[] { "200@c.us" }, await Read<string[]>(web, "Account.chatList"));
+
+        await web.ExecuteScriptAsync("Account.labels = []");
+        Assert.Empty(await WPPHelper.getAllLabels(web));
     }
 
     [Fact]
@@ -512,7 +521,7 @@ Account.receive('200', 'one'); Account.receive('200', 'two');";
     {
         var web = await Page();
         _ = web.Handle;
-        Assert.True(await WPPHelper.openAllchat(web, new List<string> { "300", "400" }));
+        Assert.True(await WPPHelper.openAllchat(web, new List<string> { "300", "400@c.us" }));
         Assert.Equal("[\"300@c.us\",\"400@c.us\"]", await web.ExecuteScriptAsync("window.oochatread"));
         Assert.True(await WPPHelper.findChatLongSync(web, "400"));
     }
