@@ -786,7 +786,7 @@ namespace WaCRM
         {
             CheckExecutingAssembly();
 
-            string EventIN = "WPP.chat.markIsComposing(" + JsString(GroupId) + ", " + Convert.ToInt32(interval) + ");";
+            string EventIN = "WPP.chat.markIsComposing(" + JsString(GroupId) + ", " + interval + ");";
             await webView21.ExecuteScriptAsync(EventIN);
             await Task.Delay(interval);
 
@@ -1036,7 +1036,6 @@ namespace WaCRM
             string templateButtons = "";
             if (buttonHoler != null)
             {
-                templateButtons = "";
                 templateButtons += @"{ buttons: [ ";
                 string enumData = "";
                 foreach (var item in buttonHoler.buttons)
@@ -1053,9 +1052,6 @@ namespace WaCRM
                 templateButtons = templateButtons + enumData + "]";
                 templateButtons += ",title: " + JsString(buttonHoler.title);
                 templateButtons += ",footer:" + JsString(buttonHoler.footer) + "}";
-                templateButtons = templateButtons == null ? "" : templateButtons;
-                templateButtons = templateButtons == null ? "" : templateButtons;
-
             }
 
             // A bare number gets @c.us; an id ending in @lid is kept.
@@ -1071,7 +1067,6 @@ namespace WaCRM
             string templateButtons = "";
             if (buttonHoler != null)
             {
-                templateButtons = "";
                 templateButtons += @"{ buttons: [ ";
                 string enumData = "";
                 foreach (var item in buttonHoler.buttons)
@@ -1088,9 +1083,6 @@ namespace WaCRM
                 templateButtons = templateButtons + enumData + "]";
                 templateButtons += ",title: " + JsString(buttonHoler.title);
                 templateButtons += ",footer:" + JsString(buttonHoler.footer) + "}";
-                templateButtons = templateButtons == null ? "" : templateButtons;
-                templateButtons = templateButtons == null ? "" : templateButtons;
-
             }
 
             bool tagAll = false;
@@ -1282,7 +1274,7 @@ namespace WaCRM
             try
             {
                 string typeofWPP = SanitiseString(await webView21.ExecuteScriptAsync("typeof(WPP)"));
-                isBootstrapped = (typeofWPP == "undefined") ? false : true;
+                isBootstrapped = typeofWPP != "undefined";
             }
             catch (Exception)
             {
@@ -1302,7 +1294,7 @@ namespace WaCRM
             try
             {
                 string typeofWPP = SanitiseString(await webView21.ExecuteScriptAsync("typeof(WPP)"));
-                isBootstrapped = (typeofWPP == "undefined") ? false : true;
+                isBootstrapped = typeofWPP != "undefined";
             }
             catch (Exception)
             {
@@ -1590,8 +1582,7 @@ namespace WaCRM
                     totalDone = await webView21.ExecuteScriptAsync(qry);
                 }
                 qry = "window.statuses;";
-                string outPutJson = "";
-                outPutJson = await webView21.ExecuteScriptAsync(qry);
+                string outPutJson = await webView21.ExecuteScriptAsync(qry);
                 // Makes one repeat read if the first read came back empty.
                 if (outPutJson == "")
                 {
