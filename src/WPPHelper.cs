@@ -128,8 +128,8 @@ namespace WaCRM
 
             try
             {
-                string queryUrl = await webView21.ExecuteScriptAsync("document.body.contains(document.getElementById('side'))");
-                return bool.Parse(queryUrl);
+                string containsSide = await webView21.ExecuteScriptAsync("document.body.contains(document.getElementById('side'))");
+                return bool.Parse(containsSide);
             }
             catch (Exception ex)
             {
@@ -260,20 +260,20 @@ namespace WaCRM
 
             if (Convert.ToInt32(totalDone) > 100)
             {
-                int _counter = 100;
-                int OtotalIncrement = 0;
+                int sliceSize = 100;
+                int offset = 0;
 
                 // Worked example: with 250 groups the slices are 0–100, 100–200 and 200–300. slice
                 // stops at the array end, so the last slice holds 50.
-                while (OtotalIncrement < Convert.ToInt32(totalDone))
+                while (offset < Convert.ToInt32(totalDone))
                 {
-                    qry = "window.__groups.slice(" + OtotalIncrement + "," + (OtotalIncrement + _counter) + ")";
-                    OtotalIncrement = OtotalIncrement + _counter;
+                    qry = "window.__groups.slice(" + offset + "," + (offset + sliceSize) + ")";
+                    offset = offset + sliceSize;
                     value = await webView21.ExecuteScriptAsync(qry);
                     if (value != "")
                     {
-                        var tempmasterConstant = JsonConvert.DeserializeObject<List<GroupsDetailsModel>>(value);
-                        modelList.AddRange(tempmasterConstant);
+                        var slice = JsonConvert.DeserializeObject<List<GroupsDetailsModel>>(value);
+                        modelList.AddRange(slice);
                     }
                 }
             }
@@ -346,18 +346,18 @@ namespace WaCRM
 
                 if (Convert.ToInt32(totalDone) > 100)
                 {
-                    int _counter = 100;
-                    int OtotalIncrement = 0;
+                    int sliceSize = 100;
+                    int offset = 0;
 
-                    while (OtotalIncrement < Convert.ToInt32(totalDone))
+                    while (offset < Convert.ToInt32(totalDone))
                     {
-                        qry = "window.__groups.slice(" + OtotalIncrement + "," + (OtotalIncrement + _counter) + ")";
-                        OtotalIncrement = OtotalIncrement + _counter;
+                        qry = "window.__groups.slice(" + offset + "," + (offset + sliceSize) + ")";
+                        offset = offset + sliceSize;
                         value = await webView21.ExecuteScriptAsync(qry);
                         if (value != "")
                         {
-                            var tempmasterConstant = JsonConvert.DeserializeObject<List<WAPI_GroupModel>>(value);
-                            modelList.AddRange(tempmasterConstant);
+                            var slice = JsonConvert.DeserializeObject<List<WAPI_GroupModel>>(value);
+                            modelList.AddRange(slice);
                         }
                     }
                 }
@@ -858,9 +858,9 @@ namespace WaCRM
         {
             CheckExecutingAssembly();
 
-            string strMessageID = await webView21.ExecuteScriptAsync("WPP.conn.getMyUserId().user");
-            strMessageID = SanitiseString(strMessageID);
-            return strMessageID;
+            string userId = await webView21.ExecuteScriptAsync("WPP.conn.getMyUserId().user");
+            userId = SanitiseString(userId);
+            return userId;
         }
 
         /// <summary>
@@ -1201,7 +1201,7 @@ namespace WaCRM
         {
             CheckExecutingAssembly();
 
-            List<LableModel> groups = new List<LableModel>();
+            List<LableModel> labels = new List<LableModel>();
 
             string extJS = "window.alllabels=[];";
             await webView21.ExecuteScriptAsync(extJS);
@@ -1232,9 +1232,9 @@ namespace WaCRM
             }
 
             var result = await webView21.ExecuteScriptAsync("window.alllabels");
-            groups = JsonConvert.DeserializeObject<List<LableModel>>(result);
+            labels = JsonConvert.DeserializeObject<List<LableModel>>(result);
 
-            return groups;
+            return labels;
         }
 
 
